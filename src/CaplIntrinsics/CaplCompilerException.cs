@@ -9,7 +9,7 @@ namespace Vector.CaplIntrinsics
     /// If this exception is thrown, it is unchecked, and should never cause a dialog box to be pop up,
     /// because the compiler should be able to handle the situation of wrongly defined __temporary test.
     /// </remarks>
-    public class CaplCompilerException : System.Exception
+    public class CaplCompilerException : Exception
     {
         /// <summary>
         /// Carries no message or inner exception; only the type tells the cause.

@@ -245,7 +245,7 @@ namespace Vector.CaplIntrinsics.CommonAPI {
             // Example: name "f", no SignatureTxt, one "int x" parameter and no return value gives
             // "f(int x): void".
             if (SignatureTxt.Length > 0) signature = signature + SignatureTxt + ": ";
-            else signature = signature + "(" + string.Join<FunctionParameter>(", ", Parameters) + "): ";
+            else signature = signature + "(" + string.Join(", ", Parameters) + "): ";
             signature = signature + (Returns != null ? Returns.ToString() : "void");
             return signature;
         }
